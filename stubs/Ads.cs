@@ -1,0 +1,72 @@
+// Stand-in for Unity Ads' ShowResult and for the mobile ads SDK (GoogleMobileAds.Api): no ad
+// network. A request fills at once, unless MobileAds.failRequests is set, and then it fails on
+// the next frame. Showing a video rewards and closes it; showing an interstitial closes it.
+using System;
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult { Failed, Skipped, Finished }
+}
+
+namespace GoogleMobileAds.Api
+{
+    public static class MobileAds
+    {
+        /// <summary>Stand-in switch, for tests: every request fails to load.</summary>
+        public static bool failRequests;
+        public static void Initialize(string appId) { }
+
+        internal static bool Request(object ad, Func<EventHandler<EventArgs>> failed)
+        {
+            if (failRequests) UnityEngine.Engine.later.Add(() => failed()?.Invoke(ad, EventArgs.Empty));
+            return !failRequests;
+        }
+    }
+
+    public class AdRequest
+    {
+        public class Builder
+        {
+            public Builder AddTestDevice(string deviceId) { return this; }
+            public AdRequest Build() { return new AdRequest(); }
+        }
+    }
+
+    public class InterstitialAd
+    {
+        bool loaded;
+        public event EventHandler<EventArgs> OnAdClosed, OnAdFailedToLoad, OnAdLeavingApplication;
+
+        public InterstitialAd(string adUnitId) { }
+        public void LoadAd(AdRequest request) { loaded = MobileAds.Request(this, () => OnAdFailedToLoad); }
+        public bool IsLoaded() { return loaded; }
+
+        public void Show()
+        {
+            if (!loaded) return;
+            loaded = false;
+            Console.WriteLine("[ad] interstitial shown");
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
+        }
+    }
+
+    public class RewardBasedVideoAd
+    {
+        internal static RewardBasedVideoAd instance;
+        bool loaded;
+        public event EventHandler<EventArgs> OnAdRewarded, OnAdClosed, OnAdFailedToLoad, OnAdLeavingApplication;
+
+        public static RewardBasedVideoAd Instance { get { return instance ?? (instance = new RewardBasedVideoAd()); } }
+        public void LoadAd(AdRequest request, string adUnitId) { loaded = MobileAds.Request(this, () => OnAdFailedToLoad); }
+        public bool IsLoaded() { return loaded; }
+
+        public void Show()
+        {
+            if (!loaded) return;
+            loaded = false;
+            Console.WriteLine("[ad] rewarded video shown");
+            OnAdRewarded?.Invoke(this, EventArgs.Empty);
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
+        }
+    }
+}
