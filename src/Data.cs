@@ -198,8 +198,6 @@ public class Data : MonoBehaviour {
                 CreateLevel();
                 count++;
             }
-
-            level_count += count;
         }
         
         return levels;

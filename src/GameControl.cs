@@ -236,23 +236,23 @@ public class GameControl : MonoBehaviour {
 			} 
 		}
 
-		// Refill uses span.Minutes, the minutes component of the elapsed time, not total minutes.
-		// With minutes = 2, 7 minutes away yields 3 lives; after the grant the time mark resets to
-		// now, so leftover seconds toward the next life are dropped.
+		// Refill counts the whole minutes elapsed. With minutes = 2, 7 minutes away yields 3 lives;
+		// after the grant the time mark resets to now, so leftover seconds toward the next life are
+		// dropped.
 		span = DateTime.Now - pTime;
-		if (span.Minutes >= minutes) {
+		if ((int)span.TotalMinutes >= minutes) {
 			int lifes = 0;
 			// Checks run from the largest multiple down so the first match wins. Five lives is the
 			// cap, so any longer absence grants 5.
-			if (span.Minutes >= minutes * 5) {
+			if ((int)span.TotalMinutes >= minutes * 5) {
 				lifes = 5;
-			} else if (span.Minutes >= minutes * 4) {
+			} else if ((int)span.TotalMinutes >= minutes * 4) {
 				lifes = 4;
-			} else if (span.Minutes >= minutes * 3) {
+			} else if ((int)span.TotalMinutes >= minutes * 3) {
 				lifes = 3;
-			} else if (span.Minutes >= minutes * 2) {
+			} else if ((int)span.TotalMinutes >= minutes * 2) {
 				lifes = 2;
-			} else if (span.Minutes >= minutes) {
+			} else if ((int)span.TotalMinutes >= minutes) {
 				lifes = 1;
 			}
 			UpdateHeart (lifes);
@@ -423,12 +423,14 @@ public class GameControl : MonoBehaviour {
 	/// screen, because finishing a level costs no life.
 	/// </summary>
 	public void RetryGame(){
+		// Read before SelectLevel or OpenNoLifeMenu closes every menu.
+		bool complete = GameObject.Find ("CanvasComplete").GetComponent<Canvas> ().enabled;
 		if (Data.control.lifes > 0) {
 			SelectLevel (level);
 		} else {
 			OpenNoLifeMenu ();
 		}
-		if (!GameObject.Find ("CanvasComplete").GetComponent<Canvas> ().enabled) {
+		if (!complete) {
 			UpdateHeart (-1);
 		}
 	}

@@ -220,17 +220,17 @@ public class Menu : MonoBehaviour
         GameObject.Find("StarsForestTemple_In").GetComponent<Text>().text = starForestTemple.ToString() + "/" + Data.control.forest_temple_levels * 3;
 
         // Achievements are reported only for a signed-in user, and only when a world total is
-        // exactly 30; Forest Temple has no report.
+        // 30 or more; Forest Temple has no report.
         if (PlayGamesPlatform.Instance.localUser.authenticated)
         {
-            if (starArcherySchool == 30)
+            if (starArcherySchool >= 30)
             {
                 PlayGamesPlatform.Instance.ReportProgress("ACHIEVEMENT_ID_ARCHERY_SCHOOL", 100.0f, (bool success) =>
                 {
                     Debug.Log("Conquista atualizada");
                 });
             }
-            if (starArrowValley == 30)
+            if (starArrowValley >= 30)
             {
                 PlayGamesPlatform.Instance.ReportProgress("ACHIEVEMENT_ID_ARROW_VALLEY", 100.0f, (bool success) =>
                 {

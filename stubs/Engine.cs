@@ -189,6 +189,7 @@ namespace UnityEngine
             GameObject source = original as GameObject ?? ((Component)(object)original).gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject copy = Copy(source, map);
+            copy.name = source.name + "(Clone)";
             foreach (Component c in map.Values.OfType<Component>())
                 for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
