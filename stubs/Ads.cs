@@ -12,7 +12,7 @@ namespace GoogleMobileAds.Api
 {
     public static class MobileAds
     {
-        /// <summary>Stand-in switch, for tests: every request fails to load.</summary>
+        /// <summary>Stand-in switch, for tests: every request fails to load. Engine.Reset leaves it.</summary>
         public static bool failRequests;
         public static void Initialize(string appId) { }
 

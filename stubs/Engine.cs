@@ -90,7 +90,6 @@ namespace UnityEngine
             Physics2D.gravity = new Vector2(0, -9.81f);
             Random.source = new System.Random(1);
             Online = true;
-            GoogleMobileAds.Api.MobileAds.failRequests = false;
             GoogleMobileAds.Api.RewardBasedVideoAd.instance = null;
             GooglePlayGames.PlayGamesPlatform.instance = null;
         }
