@@ -58,12 +58,14 @@ public class Arrow : MonoBehaviour
     private void Trace()
     {
         Vector3 from = path;
-        path = transform.position;
-        Vector3 course = path - from;
+        Vector3 end = transform.position;
+        Vector3 course = end - from;
+        path = end;
 
         foreach (RaycastHit2D hit in Physics2D.RaycastAll(from, course, course.magnitude))
         {
             Vector3 before = speed;
+            bool unchanged = true;
             Objective objective = hit.collider.GetComponent<Objective>();
 
             if (objective != null)
@@ -82,14 +84,15 @@ public class Arrow : MonoBehaviour
                 ArrowHit[] targets = hit.collider.GetComponents<ArrowHit>();
                 foreach (ArrowHit target in targets)
                     target.Hit(this, hit);
-                if (flying && speed == before)
+                unchanged = flying && speed == before && path == end;
+                if (unchanged)
                 {
                     foreach (ArrowHit target in targets)
                         target.Pass(this, hit);
                 }
             }
 
-            if (!flying || speed != before)
+            if (!unchanged || !flying)
                 return;
         }
     }

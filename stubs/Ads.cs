@@ -32,41 +32,39 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class InterstitialAd
+    public abstract class Ad
     {
         bool loaded;
         public event EventHandler<EventArgs> OnAdClosed, OnAdFailedToLoad, OnAdLeavingApplication;
 
-        public InterstitialAd(string adUnitId) { }
-        public void LoadAd(AdRequest request) { loaded = MobileAds.Request(this, () => OnAdFailedToLoad); }
+        protected void Load() { loaded = MobileAds.Request(this, () => OnAdFailedToLoad); }
         public bool IsLoaded() { return loaded; }
 
-        public void Show()
+        // A loaded ad is shown once; the rewarded handler runs before the close.
+        protected void Show(EventHandler<EventArgs> rewarded)
         {
             if (!loaded) return;
             loaded = false;
-            Console.WriteLine("[ad] interstitial shown");
+            Console.WriteLine("[ad] " + GetType().Name + " shown");
+            rewarded?.Invoke(this, EventArgs.Empty);
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }
 
-    public class RewardBasedVideoAd
+    public class InterstitialAd : Ad
+    {
+        public InterstitialAd(string adUnitId) { }
+        public void LoadAd(AdRequest request) { Load(); }
+        public void Show() { Show(null); }
+    }
+
+    public class RewardBasedVideoAd : Ad
     {
         internal static RewardBasedVideoAd instance;
-        bool loaded;
-        public event EventHandler<EventArgs> OnAdRewarded, OnAdClosed, OnAdFailedToLoad, OnAdLeavingApplication;
+        public event EventHandler<EventArgs> OnAdRewarded;
 
         public static RewardBasedVideoAd Instance { get { return instance ?? (instance = new RewardBasedVideoAd()); } }
-        public void LoadAd(AdRequest request, string adUnitId) { loaded = MobileAds.Request(this, () => OnAdFailedToLoad); }
-        public bool IsLoaded() { return loaded; }
-
-        public void Show()
-        {
-            if (!loaded) return;
-            loaded = false;
-            Console.WriteLine("[ad] rewarded video shown");
-            OnAdRewarded?.Invoke(this, EventArgs.Empty);
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
-        }
+        public void LoadAd(AdRequest request, string adUnitId) { Load(); }
+        public void Show() { Show(OnAdRewarded); }
     }
 }
