@@ -112,9 +112,10 @@ public static class Program
     {
         foreach (Text text in Object.FindObjectsOfType<Text>())
         {
-            if (shown.TryGetValue(text, out string old) && old == text.text) continue;
+            bool known = shown.TryGetValue(text, out string old);
+            if (known && old == text.text) continue;
             shown[text] = text.text;
-            if (text.text.Length > 0) Console.WriteLine("  " + (text.name == "Text" ? text.transform.parent.name : text.name) + ": " + text.text);
+            if (known || text.text.Length > 0) Console.WriteLine("  " + (text.name == "Text" ? text.transform.parent.name : text.name) + ": " + text.text);
         }
         if (canvases)
             Console.WriteLine("  canvases: " + string.Join(", ", Object.FindObjectsOfType<Canvas>().Where(c => c.enabled).Select(c => c.name)));
