@@ -4,7 +4,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine.SceneManagement;
@@ -119,10 +118,10 @@ namespace UnityEngine
         static void Guard(Action action)
         {
             try { action(); }
-            catch (TargetInvocationException e)
+            catch (Exception e)
             {
                 Errors++;
-                Console.Error.WriteLine(e.InnerException);
+                Console.Error.WriteLine(e is TargetInvocationException t ? t.InnerException : e);
             }
         }
 

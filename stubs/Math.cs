@@ -162,7 +162,6 @@ namespace UnityEngine
         public const float Rad2Deg = (float)(180.0 / Math.PI);
 
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-        public static float Min(float a, float b) { return Math.Min(a, b); }
         public static float Clamp01(float v) { return Math.Max(0f, Math.Min(1f, v)); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
