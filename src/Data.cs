@@ -144,7 +144,19 @@ public class Data : MonoBehaviour {
 
             FileStream file = File.Open(Application.persistentDataPath + "/ArcherQuest.dat", FileMode.Open);
 
-            PlayerData data = (PlayerData)bf.Deserialize(file);
+            PlayerData data;
+            try
+            {
+                data = (PlayerData)bf.Deserialize(file);
+            }
+            catch (System.Exception)
+            {
+                // A save that can't be read is dropped, and a new one is made as when there is none.
+                file.Close();
+                File.Delete(Application.persistentDataPath + "/ArcherQuest.dat");
+                Load();
+                return;
+            }
             file.Close();
 
             lifes = data.lifes;

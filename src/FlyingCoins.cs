@@ -27,7 +27,7 @@ public class FlyingCoins : MonoBehaviour {
                         expand = false;
                     }
 
-                    if (active)
+                    if (expand)
                         this.transform.localScale = new Vector3(this.transform.localScale.x + 0.1f, this.transform.localScale.y + 0.1f, this.transform.localScale.z + 0.1f);
                 }
                 else
@@ -41,7 +41,7 @@ public class FlyingCoins : MonoBehaviour {
                 {
                     if (this.transform.localScale.x < 1f || this.transform.localScale.y < 1f || this.transform.localScale.z < 1f)
                     {
-                        this.transform.localScale = new Vector3(2f, 2f, 2f);
+                        this.transform.localScale = new Vector3(1f, 1f, 1f);
                         expand = true;
                         active = false;
                     }

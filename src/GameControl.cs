@@ -108,6 +108,11 @@ public class GameControl : MonoBehaviour {
 		rewardVideo = RewardBasedVideoAd.Instance;
 		AdRequest request = new AdRequest.Builder ().AddTestDevice ("TEST_DEVICE_ID_1").AddTestDevice ("TEST_DEVICE_ID_2").AddTestDevice ("TEST_DEVICE_ID_3").AddTestDevice ("TEST_DEVICE_ID_4").AddTestDevice ("TEST_DEVICE_ID_5").Build ();
 		rewardVideo.LoadAd(request, adUnitId);
+		// The video is one shared instance, so the handlers of an earlier load are taken off first.
+		rewardVideo.OnAdRewarded -= HandleReward;
+		rewardVideo.OnAdClosed -= HandleClose;
+		rewardVideo.OnAdLeavingApplication -= HandleCancel;
+		rewardVideo.OnAdFailedToLoad -= HandleCancel;
 		rewardVideo.OnAdRewarded += HandleReward;
 		rewardVideo.OnAdClosed += HandleClose;
 		rewardVideo.OnAdLeavingApplication += HandleCancel;
@@ -193,13 +198,12 @@ public class GameControl : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The reference is cleared after Show, so the ad is shown at most once and its later close
-	/// event hits the null check in the handler.
+	/// A shown ad is no longer loaded, so it is shown at most once; the reference is kept so that
+	/// its close event passes the null check in the handler and schedules the next one.
 	/// </summary>
 	public void ShowInterstitial(){
 		if (interstitial != null && interstitial.IsLoaded ()) {
 			interstitial.Show ();
-			interstitial = null;
 		}
 	}
 		

@@ -41,9 +41,7 @@ public class Move : Mechanism
         if (!noBody) return;
         if (!GameControl.paused && isActive())
         {
-            // Time.fixedDeltaTime is also used here in Update, so the speed depends on the frame
-            // rate.
-            float step = Time.fixedDeltaTime * MovementSpeed * d;
+            float step = Time.deltaTime * MovementSpeed * d;
             // Position along Dir, measured in local space, is what the limits are compared
             // against.
             float len = Vector3.Dot(gameObject.transform.localPosition, Dir);
@@ -59,7 +57,8 @@ public class Move : Mechanism
                 d = -d;
                 step = 2 * Minlimit - 2 * len - step;
             }
-            transform.position += transform.TransformVector(MovingDirection) * step;
+            // Moves along Dir in the parent's space, where the limits are measured.
+            transform.localPosition += MovingDirection * step;
         }
     }
 
@@ -83,7 +82,7 @@ public class Move : Mechanism
             }
             // MovePosition on the Rigidbody2D lets colliders see the movement, so Mirror can read
             // this body's point velocity.
-            rg.MovePosition((Vector2)rg.position + (Vector2)(transform.TransformVector(MovingDirection)) * step);
+            rg.MovePosition((Vector2)rg.position + (Vector2)(transform.parent == null ? MovingDirection : transform.parent.TransformVector(MovingDirection)) * step);
         }
     }
 }

@@ -173,12 +173,14 @@ public class Player : MonoBehaviour
     {
         mouse_ini = Input.mousePosition;
         mouse_ini.z = 10.0f;
+        // No pull until the arrow is aimed, so a release in the same frame cancels the shot.
+        perc = 0;
 		switch (equiped_arrow){
 		case "normal":
 			if (c_normal > 0) {
 				ins_arrow = Instantiate (normal_arrow, drag) as Transform;
-				// With infinity_arrows set, the count never drops. A canceled shot still adds one
-				// back in ShotArrow, so counts can grow in that mode.
+				// With infinity_arrows set, the count never drops, and a canceled shot adds none
+				// back in ShotArrow.
 				if (!(Data.control.infinity_arrows))
 					c_normal--;
 			}
@@ -363,6 +365,7 @@ public class Player : MonoBehaviour
         }
 		else
 		{
+			if (!(Data.control.infinity_arrows))
 			switch (equiped_arrow) {
 			case "normal":
 				c_normal++;

@@ -1,6 +1,6 @@
 // Stand-in for Unity Ads' ShowResult and for the mobile ads SDK (GoogleMobileAds.Api): no ad
 // network. A request fills at once, unless MobileAds.failRequests is set, and then it fails on
-// the next frame. Showing a video rewards and closes it; showing an interstitial closes it.
+// the next frame. A shown ad is closed by the player on the next frame, a video rewarding first.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -40,14 +40,17 @@ namespace GoogleMobileAds.Api
         protected void Load() { loaded = MobileAds.Request(this, () => OnAdFailedToLoad); }
         public bool IsLoaded() { return loaded; }
 
-        // A loaded ad is shown once; the rewarded handler runs before the close.
+        // A loaded ad is shown once; on the next frame the rewarded handler runs, then the close.
         protected void Show(EventHandler<EventArgs> rewarded)
         {
             if (!loaded) return;
             loaded = false;
             Console.WriteLine("[ad] " + GetType().Name + " shown");
-            rewarded?.Invoke(this, EventArgs.Empty);
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
+            UnityEngine.Engine.later.Add(() =>
+            {
+                rewarded?.Invoke(this, EventArgs.Empty);
+                OnAdClosed?.Invoke(this, EventArgs.Empty);
+            });
         }
     }
 

@@ -164,6 +164,8 @@ public class LevelTests
         using (Host host = new Host())
         {
             host.Do("click Menu.CreateGame 3", Host.Straight, "wait 1");
+            // The platform moves along its parent's x even when it is turned.
+            GameObject.Find("Platform").transform.localRotation = Quaternion.Euler(0, 0, 90);
             Transform door = GameObject.Find("Door").transform;
             Assert.NotNull(door.GetComponentInChildren<Arrow>());
             Assert.Equal(-3f, GameObject.Find("Platform").transform.position.x, 3);
@@ -173,6 +175,7 @@ public class LevelTests
             Assert.True(Host.Control.triggers["Key"].active);
             Assert.Equal(1f, door.right.y, 2);
             Assert.True(GameObject.Find("Platform").transform.position.x > -3f);
+            Assert.Equal(4f, GameObject.Find("Platform").transform.position.y, 3);
             Assert.NotEqual(0f, GameObject.Find("Wheel").transform.right.y, 3);
 
             host.Do(Host.Straight, "wait 1");

@@ -60,6 +60,10 @@ public class MenuTests
             Assert.Equal("0/39", Host.Text("StarsForestTemple"));
             Assert.True(PlayGamesPlatform.Instance.reported.ContainsKey("ACHIEVEMENT_ID_ARCHERY_SCHOOL"));
             Assert.False(PlayGamesPlatform.Instance.reported.ContainsKey("ACHIEVEMENT_ID_ARROW_VALLEY"));
+
+            // A map shows an interstitial; the next one loads 30 s after it is closed.
+            host.Do("wait 31", "click Menu.OpenMapArrowValley");
+            Assert.Equal(2, host.Output.ToString().Split("[ad] InterstitialAd shown").Length - 1);
         }
     }
 

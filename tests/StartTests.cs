@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -45,6 +48,13 @@ public class StartTests
             Assert.False(Host.Data.sound);
             Assert.Equal(mark, Host.Data.timeMark);
             Assert.Equal("2", Host.Text("Coins"));
+
+            // A save that can't be read is replaced by a new one.
+            File.WriteAllText(Directory.GetFiles(Application.persistentDataPath).Single(), "not a save");
+            host.Restart();
+            Assert.Equal(5, Host.Data.lifes);
+            Assert.Equal(0, Host.Data.coins);
+            Assert.True(Host.Data.levels[1].Locked);
         }
     }
 
