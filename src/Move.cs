@@ -82,7 +82,7 @@ public class Move : Mechanism
             }
             // MovePosition on the Rigidbody2D lets colliders see the movement, so Mirror can read
             // this body's point velocity.
-            rg.MovePosition((Vector2)rg.position + (Vector2)(transform.parent == null ? MovingDirection : transform.parent.TransformVector(MovingDirection)) * step);
+            rg.MovePosition(rg.position + (Vector2)(transform.parent == null ? MovingDirection : transform.parent.TransformVector(MovingDirection)) * step);
         }
     }
 }

@@ -178,7 +178,7 @@ public class Player : MonoBehaviour
 		switch (equiped_arrow){
 		case "normal":
 			if (c_normal > 0) {
-				ins_arrow = Instantiate (normal_arrow, drag) as Transform;
+				ins_arrow = Instantiate (normal_arrow, drag);
 				// With infinity_arrows set, the count never drops, and a canceled shot adds none
 				// back in ShotArrow.
 				if (!(Data.control.infinity_arrows))
@@ -187,21 +187,21 @@ public class Player : MonoBehaviour
 			break;
 		case "fire":
 			if (c_fire > 0) {
-				ins_arrow = Instantiate (fire_arrow, drag) as Transform;
+				ins_arrow = Instantiate (fire_arrow, drag);
 				if (!(Data.control.infinity_arrows))
 					c_fire--;
 			}
 			break;
 		case "ice":
 			if (c_ice > 0) {
-				ins_arrow = Instantiate (ice_arrow, drag) as Transform;
+				ins_arrow = Instantiate (ice_arrow, drag);
 				if (!(Data.control.infinity_arrows))
 					c_ice--;
 			}
 			break;
 		case "void":
 			if (c_void> 0) {
-				ins_arrow = Instantiate (void_arrow, drag) as Transform;
+				ins_arrow = Instantiate (void_arrow, drag);
 				if (!(Data.control.infinity_arrows))
 					c_void--;
 			}
