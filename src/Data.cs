@@ -203,12 +203,10 @@ public class Data : MonoBehaviour {
         if (level_count != levels.Count)
         {
             int level = levels.Count;
-            int count = 0;
 
             for(int i = 0; i < level_count - level; i++)
             {
                 CreateLevel();
-                count++;
             }
         }
         
@@ -222,7 +220,7 @@ public class Data : MonoBehaviour {
         Level levelData = new Level();
         levelData.ID = "Level_" + id;
         levelData.Score = 0;
-        levelData.Locked = levels.Count == 0 ? false : true;
+        levelData.Locked = levels.Count != 0;
         levelData.Coin_Count = 1;
 
         levels.Add(levelData);
