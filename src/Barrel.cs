@@ -42,7 +42,7 @@ public class Barrel : MonoBehaviour, ArrowHit
 
                 if (b != null)
                 {
-                    b.Invoke("explode", 1f / 2f);
+                    b.Invoke("explode", 0.5f);
                 }
                 else
                     destroy.explode(destroy.transform.position - transform.position);

@@ -26,22 +26,22 @@ public class Block : MonoBehaviour, ArrowHit
         }
         else if (alt1 != null)
         {
-            if (random < 1f / 2f)
+            if (random < 0.5f)
             {
                 GetComponent<SpriteRenderer>().sprite = alt1;
             }
         }
-        else if (alt2 != null && random < 1f / 2f)
+        else if (alt2 != null && random < 0.5f)
         {
             GetComponent<SpriteRenderer>().sprite = alt2;
         }
 
-        if (name.Contains("grama") && Random.value > 1f / 2f)
+        if (name.Contains("grama") && Random.value > 0.5f)
         {
             GameObject grass = Instantiate(Resources.Load<GameObject>("Prefabs/Grass"), transform);
 
-            grass.transform.localPosition = new Vector3(0, 1f / 4f, 0);
-            grass.transform.localScale = new Vector3(1, Random.Range(1f / 2f, 1f), 0);
+            grass.transform.localPosition = new Vector3(0, 0.25f, 0);
+            grass.transform.localScale = new Vector3(1, Random.Range(0.5f, 1f), 0);
         }
     }
 
