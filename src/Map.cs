@@ -3,7 +3,7 @@ using UnityEngine;
 public class Map : MonoBehaviour
 {
     /// <summary>
-    /// Not read by any code in this class.
+    /// The main camera's field of view while this level is loaded; GameControl sets it.
     /// </summary>
     public float fov = 50f;
 

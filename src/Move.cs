@@ -16,13 +16,13 @@ public class Move : Mechanism
     /// <summary>
     /// Holds the direction sign, either 1 or -1, and is flipped at each limit.
     /// </summary>
-    private float d;
+    private float sign;
     public bool noBody = false;
 
     void Start()
     {
         MovingDirection = Dir;
-        d = 1f;
+        sign = 1f;
         // A body-less object moves its transform in Update, while any other object moves its
         // Rigidbody2D in FixedUpdate.
         if (noBody)
@@ -41,20 +41,20 @@ public class Move : Mechanism
         if (!noBody) return;
         if (!GameControl.paused && isActive())
         {
-            float step = Time.deltaTime * MovementSpeed * d;
+            float step = Time.deltaTime * MovementSpeed * sign;
             // Position along Dir, measured in local space, is what the limits are compared
             // against.
             float len = Vector3.Dot(gameObject.transform.localPosition, Dir);
             if (len + step >= Maxlimit)
             {
-                d = -d;
+                sign = -sign;
                 // Reflects the overshoot at the limit. For example, with Maxlimit 4, len 3.9 and
                 // step 0.2, the new step is 8 - 7.8 - 0.2 = 0, leaving the object at the limit.
                 step = 2 * Maxlimit - 2 * len - step;
             }
             else if (len + step <= Minlimit)
             {
-                d = -d;
+                sign = -sign;
                 step = 2 * Minlimit - 2 * len - step;
             }
             // Moves along Dir in the parent's space, where the limits are measured.
@@ -68,16 +68,16 @@ public class Move : Mechanism
         Rigidbody2D rg = GetComponent<Rigidbody2D>();
         if (!GameControl.paused && isActive())
         {
-            float step = Time.fixedDeltaTime * MovementSpeed * d;
+            float step = Time.fixedDeltaTime * MovementSpeed * sign;
             float len = Vector3.Dot(gameObject.transform.localPosition, Dir);
             if (len + step >= Maxlimit)
             {
-                d = -d;
+                sign = -sign;
                 step = 2 * Maxlimit - 2 * len - step;
             }
             else if (len + step <= Minlimit)
             {
-                d = -d;
+                sign = -sign;
                 step = 2 * Minlimit - 2 * len - step;
             }
             // MovePosition on the Rigidbody2D lets colliders see the movement, so Mirror can read
